@@ -74,6 +74,7 @@ public class GameEasy : MonoBehaviour
                 cGameEngine.arrCurCardInfo[i] = new Dict.CardInfo(goCard.GetComponent<Card>().m_cCardInfo);
             }
         }
+        ShuffleBGM();
     }
 
     private void Update()
@@ -101,6 +102,7 @@ public class GameEasy : MonoBehaviour
             Soundsource.Pause();
             return;
         }
+        ContinuousPlay();
 
         // 어느 정도 일정 시간이 지났다면 힌트 키 활성화
         if (delta >= 20.0f)

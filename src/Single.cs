@@ -58,6 +58,7 @@ public class Single : MonoBehaviour
                 cGameEngine.arrCurCardInfo[i] = new Dict.CardInfo(go.GetComponent<Card>().m_cCardInfo);
             }
         }
+        ShuffleBGM();
     }
 
     // Update is called once per frame
@@ -80,6 +81,7 @@ public class Single : MonoBehaviour
             Soundsource.Pause();
             return;
         }
+        ContinuousPlay();
         if (delta >= 20.0f)
         {
             btHint.SetActive(true);

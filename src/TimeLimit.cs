@@ -55,6 +55,7 @@ public class TimeLimit : MonoBehaviour
                 cGameEngine.arrCurCardInfo[i] = new Dict.CardInfo(go.GetComponent<Card>().m_cCardInfo);
             }
         }
+        ShuffleBGM();
     }
 
     // Update is called once per frame
@@ -78,6 +79,7 @@ public class TimeLimit : MonoBehaviour
             Soundsource.Pause();
             return;
         }
+        ContinuousPlay();
         if (delta >= 20.0f)
         {
             btHint.SetActive(true);

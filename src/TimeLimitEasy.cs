@@ -57,6 +57,7 @@ public class TimeLimitEasy : MonoBehaviour
                 cGameEngine.arrCurCardInfo[i] = new Dict.CardInfo(goCard.GetComponent<Card>().m_cCardInfo);
             }
         }
+        ShuffleBGM();
     }
 
     void Update()
@@ -80,6 +81,7 @@ public class TimeLimitEasy : MonoBehaviour
             Soundsource.Pause();
             return;
         }
+        ContinuousPlay();
 
         // The hint button only appears once 20 seconds have passed without a found set.
         if (delta >= 20.0f)

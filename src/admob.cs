@@ -25,6 +25,7 @@ public class admob : MonoBehaviour
 
     void Start()
     {
+        ShowFull();
     }
 
     // Update is called once per frame

@@ -1,0 +1,103 @@
+// Stand-in for the Google Mobile Ads SDK (not the SDK's code): nothing is fetched. LoadAd serves a
+// blank placeholder ad and raises OnAdLoaded; a shown banner stays on the host's screen until
+// Destroy.
+using System;
+using System.Collections.Generic;
+
+namespace GoogleMobileAds.Api
+{
+    public class AdSize
+    {
+        public static readonly AdSize SmartBanner = new AdSize();
+    }
+
+    public class AdRequest
+    {
+        public readonly List<string> arrTestDevice;
+
+        private AdRequest(List<string> arrTestDevice)
+        {
+            this.arrTestDevice = arrTestDevice;
+        }
+
+        public class Builder
+        {
+            private readonly List<string> arrTestDevice = new List<string>();
+
+            public Builder AddTestDevice(string deviceId)
+            {
+                arrTestDevice.Add(deviceId);
+                return this;
+            }
+
+            public AdRequest Build()
+            {
+                return new AdRequest(arrTestDevice);
+            }
+        }
+    }
+
+    public static class MobileAds
+    {
+        /// <summary>
+        /// There is no SDK to start.
+        /// </summary>
+        public static void Initialize(string appId)
+        {
+        }
+    }
+
+    public class CustomNativeEventArgs : EventArgs
+    {
+    }
+
+    /// <summary>
+    /// What the banner and the interstitial share: the events and the placeholder load.
+    /// </summary>
+    public abstract class PlaceholderAd
+    {
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdOpening;
+        public event EventHandler<EventArgs> OnAdClosed;
+
+        private bool bLoaded;
+
+        public void LoadAd(AdRequest request)
+        {
+            bLoaded = true;
+            OnAdLoaded?.Invoke(this, EventArgs.Empty);
+        }
+
+        public bool IsLoaded()
+        {
+            return bLoaded;
+        }
+    }
+
+    public class InterstitialAd : PlaceholderAd
+    {
+        public InterstitialAd(string adUnitId)
+        {
+        }
+    }
+
+    public class BannerView : PlaceholderAd
+    {
+        public bool bShown { get; private set; }
+
+        public BannerView(string adUnitId, AdSize adSize, AdPosition position)
+        {
+        }
+
+        public void Show()
+        {
+            bShown = IsLoaded();
+        }
+
+        public void Destroy()
+        {
+            bShown = false;
+        }
+    }
+}
