@@ -33,14 +33,6 @@ public class JobTests : PlayTest
         }
     }
 
-    private static void TapAll(int[] arrPlace)
-    {
-        foreach (int nPlace in arrPlace)
-        {
-            Do("tap " + nPlace);
-        }
-    }
-
     [Fact]
     public void LoadingOpensTheLobbyWithTheCards()
     {

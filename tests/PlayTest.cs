@@ -46,7 +46,12 @@ public abstract class PlayTest
     /// </summary>
     protected static void TapSet()
     {
-        foreach (int nPlace in (int[])cGameEngine.arrSetCardsIndex.Clone())
+        TapAll((int[])cGameEngine.arrSetCardsIndex.Clone());
+    }
+
+    protected static void TapAll(int[] arrPlace)
+    {
+        foreach (int nPlace in arrPlace)
         {
             Do("tap " + nPlace);
         }

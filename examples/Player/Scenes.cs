@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,15 +12,11 @@ public static class Scenes
 {
     public static readonly Dictionary<string, (GameObject go, Action fnClick)> dictButton = new Dictionary<string, (GameObject, Action)>();
 
-    private static readonly Sprite[] arrCardSprite = new Sprite[81];
+    private static readonly Sprite[] arrCardSprite = Enumerable.Range(0, 81).Select(i => new Sprite { name = "card" + i }).ToArray();
     private static readonly AudioClip[] arrClipBGM = { Clip("bgm1", 20), Clip("bgm2", 25), Clip("bgm3", 30) };
 
     public static void Register()
     {
-        for (int i = 0; i < arrCardSprite.Length; i++)
-        {
-            arrCardSprite[i] = new Sprite { name = "card" + i };
-        }
         PlayerLoop.RegisterScene("Loading", BuildLoading);
         PlayerLoop.RegisterScene("Lobby", BuildLobby);
         PlayerLoop.RegisterScene("Game", () => BuildGame<Single>(true));
