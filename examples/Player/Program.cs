@@ -117,7 +117,7 @@ public static class Program
         GameObject[] arrShown = PlayerLoop.arrSceneObject.Where(go => go.activeInHierarchy).ToArray();
         StringBuilder sb = new StringBuilder();
         sb.AppendLine("=== " + PlayerLoop.strScene + " ===");
-        sb.AppendLine(string.Join("  ", arrShown.Where(go => go.GetComponent<Text>() != null).Select(go => go.name + " " + go.GetComponent<Text>().text)));
+        sb.AppendLine(string.Join("  ", arrShown.Select(go => go.GetComponent<Text>()).Where(t => t != null).Select(t => t.gameObject.name + " " + t.text)));
         foreach (Card cCard in Cards())
         {
             byte[] arrAttr = cCard.m_cCardInfo.m_byCodition;

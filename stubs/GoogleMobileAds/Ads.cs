@@ -2,7 +2,6 @@
 // blank placeholder ad and raises OnAdLoaded; a shown banner stays on the host's screen until
 // Destroy.
 using System;
-using System.Collections.Generic;
 
 namespace GoogleMobileAds.Api
 {
@@ -11,28 +10,21 @@ namespace GoogleMobileAds.Api
         public static readonly AdSize SmartBanner = new AdSize();
     }
 
+    /// <summary>
+    /// No ad is fetched, so the test devices that a request names change nothing.
+    /// </summary>
     public class AdRequest
     {
-        public readonly List<string> arrTestDevice;
-
-        private AdRequest(List<string> arrTestDevice)
-        {
-            this.arrTestDevice = arrTestDevice;
-        }
-
         public class Builder
         {
-            private readonly List<string> arrTestDevice = new List<string>();
-
             public Builder AddTestDevice(string deviceId)
             {
-                arrTestDevice.Add(deviceId);
                 return this;
             }
 
             public AdRequest Build()
             {
-                return new AdRequest(arrTestDevice);
+                return new AdRequest();
             }
         }
     }
