@@ -109,7 +109,7 @@ public class Card : MonoBehaviour
         if (bOnSelect == false)
         {
             bOnSelect = true;
-            GetComponent<SpriteRenderer>().color = new Color(128, 128, 128, 0.5f);
+            GetComponent<SpriteRenderer>().color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
             spSelect.SetActive(true);
         }
         else

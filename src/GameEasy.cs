@@ -140,7 +140,7 @@ public class GameEasy : MonoBehaviour
                     {
                         // Alpha follows |sin(2·delta)|, so highlighted cards pulse roughly every
                         // 1.57 seconds.
-                        arrGO[i].GetComponent<SpriteRenderer>().color = new Color(231.0f, 244.0f, 9.0f, Mathf.Abs(Mathf.Sin(2.0f * delta)));
+                        arrGO[i].GetComponent<SpriteRenderer>().color = new Color(231.0f / 255.0f, 244.0f / 255.0f, 9.0f / 255.0f, Mathf.Abs(Mathf.Sin(2.0f * delta)));
                         break;
                     }
                 }
@@ -285,6 +285,12 @@ public class GameEasy : MonoBehaviour
                     }
                 }
 
+                // The hint's glow ends with it, also on the glowing cards that stay on the table.
+                GameObject[] arrGO = GameObject.FindGameObjectsWithTag("Card");
+                for (int i = 0; i < arrGO.Length; ++i)
+                {
+                    arrGO[i].GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 1);
+                }
                 bHint = false;
 
                 // 사운드 처리

@@ -133,7 +133,8 @@ public class GameEngine : MonoBehaviour
         }
 
         // 배열에 세트 폐지된 카드의 순서를 반영한다.
-        nCurIndex -= nPutCount;
+        // Once the timed deck has started over, fewer cards than the table holds may be drawn.
+        nCurIndex = Math.Max(0, nCurIndex - nPutCount);
         for (int i = nCurIndex; i < 81; ++i)
         {
             arrOrder[i] = section[i - nCurIndex];
@@ -204,7 +205,8 @@ public class GameEngine : MonoBehaviour
         }
 
         // 배열에 세트 폐지된 카드의 순서를 반영한다.
-        nCurIndex -= 9;
+        // Once the timed deck has started over, fewer cards than the table holds may be drawn.
+        nCurIndex = Math.Max(0, nCurIndex - 9);
         for (int i = nCurIndex; i < 81; ++i)
         {
             arrOrder[i] = section[i - nCurIndex];
@@ -284,7 +286,7 @@ public class GameEngine : MonoBehaviour
         
         // The first card not on the board is swapped into the current position so the skipped
         // cards stay in the deck.
-        if ((nCnt > 0) && (nCurIndex + nCnt < (Loading.dictData.nMaxCount - 1)))
+        if ((nCnt > 0) && (nCurIndex + nCnt <= (Loading.dictData.nMaxCount - 1)))
         {
             int nChange = arrOrder[nCurIndex];
             arrOrder[nCurIndex] = arrOrder[nCurIndex + nCnt];
@@ -560,7 +562,7 @@ public class GameEngine : MonoBehaviour
     {
         // Only the undrawn part of the deck is saved; SetRemainOrder restores it at the same
         // offset.
-        string strOrder = arrOrder[nCurIndex].ToString();
+        string strOrder = nCurIndex < arrOrder.Length ? arrOrder[nCurIndex].ToString() : "";
         for (int i = nCurIndex + 1; i < arrOrder.Length; i++)
         {
             strOrder += ",";

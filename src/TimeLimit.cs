@@ -111,8 +111,8 @@ public class TimeLimit : MonoBehaviour
                 {
                     if (goCard[i].GetComponent<Card>().nPlaceIndex == cGameEngine.arrSetCardsIndex[j])
                     {
-                        // Color components clamp to 0..1, so only the alpha pulse actually varies.
-                        goCard[i].GetComponent<SpriteRenderer>().color = new Color(231, 244, 9, Mathf.Abs(Mathf.Sin(delta * 2.0f)));
+                        // A yellow glow whose alpha pulses with delta.
+                        goCard[i].GetComponent<SpriteRenderer>().color = new Color(231 / 255.0f, 244 / 255.0f, 9 / 255.0f, Mathf.Abs(Mathf.Sin(delta * 2.0f)));
                         break;
                     }
                 }
@@ -237,6 +237,12 @@ public class TimeLimit : MonoBehaviour
                         go.GetComponent<Card>().nPlaceIndex = nIndex;
                         cGameEngine.arrCurCardInfo[nIndex] = new Dict.CardInfo(go.GetComponent<Card>().m_cCardInfo);
                     }
+                }
+                // The hint's glow ends with it, also on the glowing cards that stay on the table.
+                GameObject[] arrGO = GameObject.FindGameObjectsWithTag("Card");
+                for (int i = 0; i < arrGO.Length; i++)
+                {
+                    arrGO[i].GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 1);
                 }
                 bHint = false;
                 Soundsource.PlayOneShot(ClickClipBingo);

@@ -112,7 +112,7 @@ public class TimeLimitEasy : MonoBehaviour
                     {
                         // Alpha follows |sin(2·delta)|, pulsing between 0 and 1 about every 1.57
                         // seconds.
-                        goCards[i].GetComponent<SpriteRenderer>().color = new Color(231.0f, 244.0f, 9.0f, Mathf.Abs(Mathf.Sin(delta * 2.0f)));
+                        goCards[i].GetComponent<SpriteRenderer>().color = new Color(231.0f / 255.0f, 244.0f / 255.0f, 9.0f / 255.0f, Mathf.Abs(Mathf.Sin(delta * 2.0f)));
                         break;
                     }
                 }
@@ -232,6 +232,12 @@ public class TimeLimitEasy : MonoBehaviour
 
                         cGameEngine.arrCurCardInfo[nSelectIndex] = new Dict.CardInfo(goCard.GetComponent<Card>().m_cCardInfo);
                     }
+                }
+                // The hint's glow ends with it, also on the glowing cards that stay on the table.
+                GameObject[] arrGO = GameObject.FindGameObjectsWithTag("Card");
+                for (int i = 0; i < arrGO.Length; i++)
+                {
+                    arrGO[i].GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 1);
                 }
                 bHint = false;
 

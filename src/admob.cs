@@ -64,7 +64,7 @@ public class admob : MonoBehaviour
         bannerView.OnAdFailedToLoad += this.OnAdFailedToLoad;
         bannerView.OnAdOpening += this.OnAdOpening;
         bannerView.OnAdClosed += this.OnAdClosed;
-        bannerView.OnAdClosed += this.OnAdLeavingApplication;
+        bannerView.OnAdLeavingApplication += this.OnAdLeavingApplication;
 
         // Requests from the listed test devices are served test ads instead of live ones.
         AdRequest request = new AdRequest.Builder().AddTestDevice("SIMULATOR").AddTestDevice("TEST_DEVICE_ID_1").AddTestDevice("TEST_DEVICE_ID_2").AddTestDevice("TEST_DEVICE_ID_3").Build ();
@@ -87,7 +87,7 @@ public class admob : MonoBehaviour
         interAd.OnAdFailedToLoad += this.OnAdFailedToLoad;
         interAd.OnAdOpening += this.OnAdOpening;
         interAd.OnAdClosed += this.OnAdClosed;
-        interAd.OnAdClosed += this.OnAdLeavingApplication;
+        interAd.OnAdLeavingApplication += this.OnAdLeavingApplication;
         AdRequest request = new AdRequest.Builder().AddTestDevice("SIMULATOR").AddTestDevice("TEST_DEVICE_ID_2").Build();
         interAd.LoadAd(request);
     }

@@ -89,6 +89,18 @@ public class GameEngineTests : PlayTest
         Assert.False(bRenew);
         Assert.Equal(0, cEngine.GetRemainCount());
         Assert.Equal(-1, cEngine.arrSetCardsIndex[0]);
+
+        // In the timed game the deck has started over, fewer than twelve cards in.
+        cEngine = NewEngine(2);
+        DealNoSet(cEngine);
+        for (int i = 12; i < 81; i++)
+        {
+            cEngine.GetNextCardInfo();
+        }
+        bRenew = false;
+        cEngine.calSetCard(ref bRenew);
+        Assert.True(bRenew);
+        Assert.Equal(81, cEngine.GetRemainCount());
     }
 
     [Fact]
@@ -162,5 +174,14 @@ public class GameEngineTests : PlayTest
 
         Assert.Equal(cSaved.GetRemainOrder(), cLoaded.GetRemainOrder());
         Assert.Equal(cSaved.GetNextCardInfo().nNumber, cLoaded.GetNextCardInfo().nNumber);
+
+        // The whole deck drawn: nothing is left to save, and nothing comes back.
+        for (int i = 21; i < 81; i++)
+        {
+            cSaved.GetNextCardInfo();
+        }
+        cLoaded.SetCurIndex(cSaved.GetCurIndex());
+        cLoaded.SetRemainOrder(cSaved.GetRemainOrder());
+        Assert.Equal(0, cLoaded.GetRemainCount());
     }
 }

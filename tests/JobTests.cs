@@ -123,11 +123,27 @@ public class JobTests : PlayTest
         Assert.Equal(0, cGameEngine.nHints);
         Do("wait 0.6", "press btHint");
         Assert.Equal(1, cGameEngine.nHints);
-        Card cGlowing = Assert.Single(Program.Cards(), c => c.GetComponent<SpriteRenderer>().color.r == 231);
+        Card cGlowing = Assert.Single(Program.Cards(), c => c.GetComponent<SpriteRenderer>().color.r == 231 / 255.0f);
         Assert.Contains(cGlowing.nPlaceIndex, cGameEngine.arrSetCardsIndex);
 
         TapSet();
         Assert.Equal(10, cGameEngine.nScore);
+
+        // A saved timed game with the sets 0, 1, 2 and 3, 4, 5 on the table: the hint glows in the
+        // first, the player finds the second, and no card keeps the glow.
+        int[] arrTable = { 0, 1, 2, 3, 4, 5, 9, 10, 11, 12, 13, 14 };
+        Do("esc", "press btMainMenu");
+        PlayerPrefs.SetInt("continueScoreTLN", 0);
+        PlayerPrefs.SetFloat("continueTimeTLN", 100f);
+        PlayerPrefs.SetFloat("continueDeltaTLN", 20f);
+        PlayerPrefs.SetInt("continueCurIndexTLN", 12);
+        PlayerPrefs.SetString("continueCurNumbersTLN", string.Join(",", arrTable));
+        PlayerPrefs.SetString("continueRemainOrderTLN", string.Join(",", Enumerable.Range(0, 81).Except(arrTable)));
+        Do("press btContinue2", "press btHint");
+        Assert.Single(Program.Cards(), c => c.GetComponent<SpriteRenderer>().color.r == 231 / 255.0f);
+        TapAll(new[] { 3, 4, 5 });
+        Assert.Equal(10, cGameEngine.nScore);
+        Assert.All(Program.Cards(), c => Assert.Equal(new Color(1, 1, 1, 1), c.GetComponent<SpriteRenderer>().color));
     }
 
     [Fact]

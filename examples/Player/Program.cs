@@ -134,8 +134,8 @@ public static class Program
             {
                 sb.Append(" wrong");
             }
-            // 231 is the red of the hint's glow colour.
-            if (cCard.GetComponent<SpriteRenderer>().color.r == 231)
+            // 231 / 255 is the red of the hint's glow colour.
+            if (cCard.GetComponent<SpriteRenderer>().color.r == 231 / 255.0f)
             {
                 sb.Append(" glowing");
             }
