@@ -285,12 +285,6 @@ public class GameEasy : MonoBehaviour
                     }
                 }
 
-                // The hint's glow ends with it, also on the glowing cards that stay on the table.
-                GameObject[] arrGO = GameObject.FindGameObjectsWithTag("Card");
-                for (int i = 0; i < arrGO.Length; ++i)
-                {
-                    arrGO[i].GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 1);
-                }
                 bHint = false;
 
                 // 사운드 처리

@@ -490,6 +490,8 @@ public class GameEngine : MonoBehaviour
             GameObject[] arrGO = GameObject.FindGameObjectsWithTag("Card");
             for (int i = 0; i < arrGO.Length; ++i)
             {
+                // A found set ends the hint, so no card on the table keeps its glow.
+                arrGO[i].GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 1);
                 for (int j = 0; j < 3; ++j)
                 {
                     if (arrGO[i].GetComponent<Card>().nPlaceIndex == arrSelectCardsIndex[j])

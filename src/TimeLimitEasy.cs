@@ -233,12 +233,6 @@ public class TimeLimitEasy : MonoBehaviour
                         cGameEngine.arrCurCardInfo[nSelectIndex] = new Dict.CardInfo(goCard.GetComponent<Card>().m_cCardInfo);
                     }
                 }
-                // The hint's glow ends with it, also on the glowing cards that stay on the table.
-                GameObject[] arrGO = GameObject.FindGameObjectsWithTag("Card");
-                for (int i = 0; i < arrGO.Length; i++)
-                {
-                    arrGO[i].GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 1);
-                }
                 bHint = false;
 
                 Soundsource.PlayOneShot(ClickClipBingo);
