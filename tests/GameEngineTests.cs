@@ -29,6 +29,14 @@ public class GameEngineTests : PlayTest
         return cEngine.GetRemainOrder().Split(',').Select(int.Parse).ToArray();
     }
 
+    private static void Draw(GameEngine cEngine, int nCount)
+    {
+        for (int i = 0; i < nCount; i++)
+        {
+            cEngine.GetNextCardInfo();
+        }
+    }
+
     /// <summary>
     /// Deals twelve cards whose attributes are all 0 or 1: no three of them form a set.
     /// </summary>
@@ -93,10 +101,7 @@ public class GameEngineTests : PlayTest
         // In the timed game the deck has started over, fewer than twelve cards in.
         cEngine = NewEngine(2);
         DealNoSet(cEngine);
-        for (int i = 12; i < 81; i++)
-        {
-            cEngine.GetNextCardInfo();
-        }
+        Draw(cEngine, 69);
         bRenew = false;
         cEngine.calSetCard(ref bRenew);
         Assert.True(bRenew);
@@ -141,19 +146,13 @@ public class GameEngineTests : PlayTest
     {
         GameEngine cEngine = NewEngine(0);
         cEngine.ShuffleCard();
-        for (int i = 0; i < 81; i++)
-        {
-            cEngine.GetNextCardInfo();
-        }
+        Draw(cEngine, 81);
         Assert.Equal(0, cEngine.GetRemainCount());
 
         cEngine = NewEngine(2);
         cEngine.ShuffleCard();
         int nFirst = Deck(cEngine)[0];
-        for (int i = 0; i < 80; i++)
-        {
-            cEngine.GetNextCardInfo();
-        }
+        Draw(cEngine, 80);
         Assert.Equal(nFirst, cEngine.GetNextCardInfo().nNumber);
         Assert.Equal(80, cEngine.GetRemainCount());
     }
@@ -163,10 +162,7 @@ public class GameEngineTests : PlayTest
     {
         GameEngine cSaved = NewEngine(0);
         cSaved.ShuffleCard();
-        for (int i = 0; i < 20; i++)
-        {
-            cSaved.GetNextCardInfo();
-        }
+        Draw(cSaved, 20);
 
         GameEngine cLoaded = NewEngine(0);
         cLoaded.SetCurIndex(cSaved.GetCurIndex());
@@ -176,10 +172,7 @@ public class GameEngineTests : PlayTest
         Assert.Equal(cSaved.GetNextCardInfo().nNumber, cLoaded.GetNextCardInfo().nNumber);
 
         // The whole deck drawn: nothing is left to save, and nothing comes back.
-        for (int i = 21; i < 81; i++)
-        {
-            cSaved.GetNextCardInfo();
-        }
+        Draw(cSaved, 60);
         cLoaded.SetCurIndex(cSaved.GetCurIndex());
         cLoaded.SetRemainOrder(cSaved.GetRemainOrder());
         Assert.Equal(0, cLoaded.GetRemainCount());
