@@ -397,11 +397,9 @@ public class TimeLimit : MonoBehaviour
             arrBGMOrder[i] = i;
         }
 
-        int count = arrBGMOrder.Length;
-
-        for (int i = 0; i < count; i++)
+        for (int i = 0; i < arrBGMOrder.Length; i++)
         {
-            int rand = Random.Range(0, count - i) + i;
+            int rand = Random.Range(0, arrBGMOrder.Length - i) + i;
             int tmp = arrBGMOrder[i];
             arrBGMOrder[i] = arrBGMOrder[rand];
             arrBGMOrder[rand] = tmp;

@@ -45,7 +45,7 @@ public class TimeLimitEasy : MonoBehaviour
             {
                 // Cards start at the set-card dummy's position, with their table slot stored in
                 // GoalPos.
-                GameObject goCard = Instantiate(pfCard) as GameObject;
+                GameObject goCard = Instantiate(pfCard);
                 goCard.transform.position = goCardDummy.transform.position;
 
                 goCard.GetComponent<Card>().m_cCardInfo = cGameEngine.GetNextCardInfoEasy();
@@ -97,16 +97,16 @@ public class TimeLimitEasy : MonoBehaviour
         {
             // The number of highlighted cards grows with waiting time: 1 below 25 s, 2 from 25 s,
             // and all 3 from 60 s.
-            int num = 1;
+            int nShowcount = 1;
             if (delta >= 60.0f)
-                num = 3;
+                nShowcount = 3;
             else if (delta >= 25.0f)
-                num = 2;
+                nShowcount = 2;
 
             GameObject[] goCards = GameObject.FindGameObjectsWithTag("Card");
             for (int i = 0; i < goCards.Length; ++i)
             {
-                for (int j = 0; j < num; ++j)
+                for (int j = 0; j < nShowcount; ++j)
                 {
                     if (goCards[i].GetComponent<Card>().nPlaceIndex == cGameEngine.arrSetCardsIndex[j])
                     {
@@ -135,7 +135,7 @@ public class TimeLimitEasy : MonoBehaviour
                 // When calSetCard reports bAdded, all nine places get freshly dealt cards.
                 for (int i = 0; i < 9; ++i)
                 {
-                    GameObject goCard = Instantiate(pfCard) as GameObject;
+                    GameObject goCard = Instantiate(pfCard);
                     goCard.transform.position = goCardDummy.transform.position;
 
                     goCard.GetComponent<Card>().m_cCardInfo = cGameEngine.GetNextCardInfoEasy();
@@ -176,9 +176,9 @@ public class TimeLimitEasy : MonoBehaviour
         cGameEngine.fTimeLimitEasy -= Time.deltaTime;
         // The time is cast to int before dividing. For example, 75.4 becomes 75, which is shown as
         // "1:15".
-        int fMinus = (int)cGameEngine.fTimeLimitEasy / 60;
-        int fSecond = (int)(cGameEngine.fTimeLimitEasy - fMinus * 60);
-        txtimespan.text = string.Format("{0}:{1:00}", fMinus, fSecond);
+        int nmin = (int)cGameEngine.fTimeLimitEasy / 60;
+        int nsec = (int)(cGameEngine.fTimeLimitEasy - nmin * 60);
+        txtimespan.text = string.Format("{0}:{1:00}", nmin, nsec);
         txScore.text = cGameEngine.nScore.ToString();
     }
 
@@ -223,7 +223,7 @@ public class TimeLimitEasy : MonoBehaviour
                     for (int i = 0; i < 3; ++i)
                     {
                         int nSelectIndex = cGameEngine.arrSelectCardsIndex[i];
-                        GameObject goCard = Instantiate(pfCard) as GameObject;
+                        GameObject goCard = Instantiate(pfCard);
                         goCard.transform.position = goCardDummy.transform.position;
 
                         goCard.GetComponent<Card>().m_cCardInfo = cGameEngine.GetNextCardInfoEasy();
@@ -348,21 +348,21 @@ public class TimeLimitEasy : MonoBehaviour
 
         int nCurIndex = PlayerPrefs.GetInt("continueCurIndexTLE");
         cGameEngine.SetCurIndex(nCurIndex);
-        string tempRemainOrder = PlayerPrefs.GetString("continueRemainOrderTLE");
-        cGameEngine.SetRemainOrder(tempRemainOrder);
+        string strRemainOrder = PlayerPrefs.GetString("continueRemainOrderTLE");
+        cGameEngine.SetRemainOrder(strRemainOrder);
 
-        string tempCurNumber = PlayerPrefs.GetString("continueCurNumbersTLE");
+        string strCardNumber = PlayerPrefs.GetString("continueCurNumbersTLE");
         // This expects at least nine comma-separated integers. Fewer entries or non-numeric text
         // make this loop throw.
-        string[] tempArr = tempCurNumber.Split(',');
+        string[] strNumbers = strCardNumber.Split(',');
         for (int i = 0; i < 9; ++i)
         {
-            GameObject goCard = Instantiate(pfCard) as GameObject;
+            GameObject goCard = Instantiate(pfCard);
             // Resumed cards are placed directly in their slots instead of starting at the dummy
             // position.
             goCard.transform.position = Loading.dictData.CardPosEasy[i];
 
-            goCard.GetComponent<Card>().m_cCardInfo = cGameEngine.GetCardInfo(Convert.ToInt32(tempArr[i]));
+            goCard.GetComponent<Card>().m_cCardInfo = cGameEngine.GetCardInfo(Convert.ToInt32(strNumbers[i]));
             goCard.GetComponent<Card>().GoalPos = Loading.dictData.CardPosEasy[i];
             goCard.GetComponent<Card>().nPlaceIndex = i;
 
@@ -381,10 +381,9 @@ public class TimeLimitEasy : MonoBehaviour
             arrBGMOrder[i] = i;
         }
 
-        int n = arrBGMOrder.Length;
-        for (int i = 0; i < n; ++i)
+        for (int i = 0; i < arrBGMOrder.Length; ++i)
         {
-            int k = UnityEngine.Random.Range(0, n - i) + i;
+            int k = UnityEngine.Random.Range(0, arrBGMOrder.Length - i) + i;
             int temp = arrBGMOrder[i];
             arrBGMOrder[i] = arrBGMOrder[k];
             arrBGMOrder[k] = temp;
