@@ -25,10 +25,10 @@ public class Dict
         SetCardPos();
         SetCardPosEasy();
 
-        arrCardSprite = new Sprite[81];
-        if (arrCardSprite.Length >= 81)
+        arrCardSprite = new Sprite[nMaxCount];
+        if (arrCardSprite.Length >= nMaxCount)
         {
-            for (int i = 0; i < 81; i++ )
+            for (int i = 0; i < nMaxCount; i++ )
             {
                 arrCardSprite[i] = CardSprite[i];
             }
@@ -88,7 +88,7 @@ public class Dict
     /// </summary>
     void SetCardInfo()
     {
-        arrAllCardInfo = new CardInfo[81];
+        arrAllCardInfo = new CardInfo[nMaxCount];
         arrAllCardInfo[0] = new CardInfo(0, 0, 0, 0, 0, arrCardSprite[0]);
         arrAllCardInfo[1] = new CardInfo(1, 0, 0, 0, 1, arrCardSprite[1]);
         arrAllCardInfo[2] = new CardInfo(2, 0, 0, 0, 2, arrCardSprite[2]);

@@ -135,7 +135,7 @@ public class GameEngine : MonoBehaviour
         // 배열에 세트 폐지된 카드의 순서를 반영한다.
         // Once the timed deck has started over, fewer cards than the table holds may be drawn.
         nCurIndex = Math.Max(0, nCurIndex - nPutCount);
-        for (int i = nCurIndex; i < 81; ++i)
+        for (int i = nCurIndex; i < arrOrder.Length; ++i)
         {
             arrOrder[i] = section[i - nCurIndex];
         }
@@ -207,7 +207,7 @@ public class GameEngine : MonoBehaviour
         // 배열에 세트 폐지된 카드의 순서를 반영한다.
         // Once the timed deck has started over, fewer cards than the table holds may be drawn.
         nCurIndex = Math.Max(0, nCurIndex - 9);
-        for (int i = nCurIndex; i < 81; ++i)
+        for (int i = nCurIndex; i < arrOrder.Length; ++i)
         {
             arrOrder[i] = section[i - nCurIndex];
         }
@@ -389,13 +389,13 @@ public class GameEngine : MonoBehaviour
                         {
                             continue;
                         }
-                        Dict.CardInfo[] arrDI = new Dict.CardInfo[3];
+                        Dict.CardInfo[] arrCardInfo = new Dict.CardInfo[3];
 
-                        arrDI[0] = arrCurCardInfo[i];
-                        arrDI[1] = arrCurCardInfo[j];
-                        arrDI[2] = arrCurCardInfo[k];
+                        arrCardInfo[0] = arrCurCardInfo[i];
+                        arrCardInfo[1] = arrCurCardInfo[j];
+                        arrCardInfo[2] = arrCurCardInfo[k];
 
-                        if (JudgeSet(arrDI))
+                        if (JudgeSet(arrCardInfo))
                         {
                             Debug.Log("Set Cards : " + i + ", " + j + ", " + k);
 
@@ -475,14 +475,14 @@ public class GameEngine : MonoBehaviour
     {
         bool bIsSet = false;
 
-        Dict.CardInfo[] CardInfo = new Dict.CardInfo[3];
+        Dict.CardInfo[] arrCardInfo = new Dict.CardInfo[3];
         // Assumes three cards are selected; -1 indices would throw here, which is why the caller
         // checks the count first.
-        CardInfo[0] = arrCurCardInfo[arrSelectCardsIndex[0]];
-        CardInfo[1] = arrCurCardInfo[arrSelectCardsIndex[1]];
-        CardInfo[2] = arrCurCardInfo[arrSelectCardsIndex[2]];
+        arrCardInfo[0] = arrCurCardInfo[arrSelectCardsIndex[0]];
+        arrCardInfo[1] = arrCurCardInfo[arrSelectCardsIndex[1]];
+        arrCardInfo[2] = arrCurCardInfo[arrSelectCardsIndex[2]];
 
-        if (JudgeSet(CardInfo))
+        if (JudgeSet(arrCardInfo))
         {
             Debug.Log("Set!!!");
 
@@ -589,7 +589,7 @@ public class GameEngine : MonoBehaviour
             arrOrder[i] = 0;
         }
 
-        for (int i = nCurIndex; i < 81; i++)
+        for (int i = nCurIndex; i < arrOrder.Length; i++)
         {
             arrOrder[i] = System.Convert.ToInt32(strIndices[i - nCurIndex]);
         }
