@@ -8,9 +8,9 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// One test a job, played with the example's commands on its scenes.
+/// Each part of the game, played with the example's commands on its scenes.
 /// </summary>
-public class JobTests : PlayTest
+public class GameplayTests : PlayTest
 {
     /// <summary>
     /// The first three places on the table that are no set.
