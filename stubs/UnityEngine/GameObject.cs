@@ -22,11 +22,6 @@ namespace UnityEngine
             transform = AddComponent<Transform>();
         }
 
-        public bool activeSelf
-        {
-            get { return bActive; }
-        }
-
         public bool activeInHierarchy
         {
             get { return bActive && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
